@@ -1,0 +1,20 @@
+using UnityEngine;
+using System.Collections;
+
+[System.Serializable]
+public class PositionReSetter : MonoBehaviour
+{
+	public virtual IEnumerator Start()
+	{
+		Transform mtf;
+		mtf = transform;
+		while (true)
+		{
+			Vector3 pos;
+			pos = mtf.position;
+			pos.x = 9999f;
+			mtf.position = pos;
+			yield return new WaitForSeconds(2f);
+		}
+	}
+}
