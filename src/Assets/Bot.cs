@@ -261,7 +261,7 @@ public class Bot : MonoBehaviour{
 		Transform ene;
 		int i;
 		for(i=0;i<GameManager.zombies.Length;i++)
-		if(GameManager.zombies[i]){
+		if(GameManager.zombies[i] && GameManager.zombies[i].gameObject.active){
 			Vector2 tgPos;
 			Vector3 tgPosEye;
 			ene = GameManager.zombies[i];
