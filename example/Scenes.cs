@@ -25,7 +25,7 @@ public static class Scenes
 		new object[] { "AUG", 2200, 14f, 700f, 0.8f, 30, 180, 1.3f, false },
 		new object[] { "L96", 3500, 80f, 40f, 3.5f, 5, 35, 2.2f, false },
 		new object[] { "M870", 1500, 10f, 80f, 2.5f, 7, 56, 2f, false },
-		new object[] { "M9", 0, 9f, 400f, 0.7f, 15, 120, 1f, true },
+		new object[] { "M9", 300, 9f, 400f, 0.7f, 15, 120, 1f, true },
 		new object[] { "Desert Eagle", 1000, 25f, 200f, 2f, 7, 56, 1.2f, true },
 	};
 
@@ -134,10 +134,11 @@ public static class Scenes
 		}
 		Add<Spawnner>(Obj("Spawnner")).zombie = new[] { Zombie(blood) };
 
-		float[][] machines = { new[] { 0f, 10f }, new[] { 10f, 0f }, new[] { -10f, 0f }, new[] { 0f, -10f }, new[] { 10f, 10f }, new[] { -10f, -10f } };
-		for (int type = 0; type < machines.Length; type++)
+		// A row of machines 10 m ahead of the start: ammo straight ahead, the others 6 m apart to its sides.
+		float[] machineX = { 0, 6, -6, 12, -12, 18 };
+		for (int type = 0; type < machineX.Length; type++)
 		{
-			GameObject m = Obj("VendingMachine_" + type, null, machines[type][0], 0, machines[type][1]);
+			GameObject m = Obj("VendingMachine_" + type, null, machineX[type], 0, 10);
 			var trigger = Add<BoxCollider>(m);
 			trigger.isTrigger = true;
 			trigger.center = new Vector3(0, 2, 0);

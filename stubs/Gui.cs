@@ -78,7 +78,7 @@ namespace UnityEngine
 			return true;
 		}
 
-		static string Name(Texture t) { return t ? "[" + t.name + "]" : "[]"; }
+		static string Name(Texture t) { return t ? "[" + (t.name != "" ? t.name : t.width + "x" + t.height) + "]" : "[]"; }
 
 		public static void Box(Rect r, string text) { if (!string.IsNullOrEmpty(text)) Add("box", text, r.ToString()); }
 		public static void Box(Rect r, Texture image) { Add("box", Name(image), r.ToString()); }
@@ -94,6 +94,7 @@ namespace UnityEngine
 				value = min + Mathf.Clamp01((clicks[i].x - r.x) / r.width) * (max - min);
 				clicks.Clear();
 			}
+			value = Mathf.Clamp(value, Math.Min(min, max), Math.Max(min, max));
 			Add("slider", value.ToString("0.##", CultureInfo.InvariantCulture), r.ToString());
 			return value;
 		}
