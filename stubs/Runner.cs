@@ -26,6 +26,7 @@ namespace UnityEngine
 		static string lastScreen, lastTexts;
 		static float lastPrint;
 		public static float realTime;
+		public static int Seed;
 
 		internal class Invocation { public MonoBehaviour script; public string method; public float next, rate; }
 
@@ -49,7 +50,7 @@ namespace UnityEngine
 		{
 			foreach (GameObject g in objects) g.destroyed = true;
 			objects.Clear(); destroyQueue.Clear(); invokes.Clear();
-			Time.Reset(); Input.Load(inputScript); PlayerPrefs.Reload(); GUI.Reset();
+			Time.Reset(); Random.InitState(Seed); Input.Load(inputScript); PlayerPrefs.Reload(); GUI.Reset();
 			AudioListener.volume = 1;
 			realTime = 0; frame = 0; quit = false; lastScreen = lastTexts = null;
 			Application.loadedLevel = -1;
@@ -421,8 +422,8 @@ namespace UnityEngine
 						}
 						fingers[i] = f;
 						break;
-					case "key": keysDown.Add(e[2]); break;
-					case "axis": axes[e[2]] = F(e[3]); break;
+					case "key": keysDown.Add(string.Join(" ", e.Skip(2))); break;
+					case "axis": axes[string.Join(" ", e.Skip(2).Take(e.Length - 3))] = F(e[e.Length - 1]); break;
 					case "mouse":
 						int b = int.Parse(e[2]);
 						if (e[3] == "down") { mouseHeld.Add(b); mouseDown.Add(b); } else mouseHeld.Remove(b);
