@@ -117,4 +117,52 @@ public class ArenaTests
 		Assert.Equal((0, 15), (GameManager.deadZomCount, GameManager.zomDeadLmt));
 		Assert.Contains("text \"wave 2\"", Game.ScreenAt(output, 8.6f));
 	}
+
+	[Fact]
+	public void TheBotFindsZombiesFiresKillsReloadsAndFollows()
+	{
+		var guns = new System.Collections.Generic.HashSet<int>();
+		Bot bot = null;
+		Game.Run(Game.ToArena + "25 quit", steps: Enumerable.Range(3, 22).Select(t => ((float)t, (System.Action)(() => { bot = Game.Script<Bot>("Bot"); guns.Add(bot.gunNum); }))).ToArray());
+		Assert.True(GameManager.kills > 0);
+		Assert.Equal(new[] { 0, 1 }, guns.OrderBy(g => g));
+		Assert.NotEqual(new Vector3(3, 0, -3), bot.transform.position);
+	}
+
+	[Fact]
+	public void DeathShowsTheResultSavesTheRecordSharesAndExitsWithTheTotals()
+	{
+		int kills = -1;
+		string output = Game.Run(Game.ToArena + "40 tap 1067 396\n40.5 tap 1067 180\n41 tap 1067 108\n42 tap 400 108\n44 quit",
+			steps: new (float, System.Action)[] { (12f, () => Player.currentHealth = 5), (41.9f, () => kills = GameManager.kills) });
+		string record = Game.Prefs("arena_1_record_kill");
+		Assert.True(int.Parse(record) > 0);
+		Assert.Contains("leaderboard: post " + record, output);
+		string result = Game.ScreenAt(output, 39.9f);
+		Assert.Contains("box \"kills : " + kills + "\"", result);
+		Assert.Contains("box \"Kills : " + record + "\\nWaves : 1\"", result);
+		Assert.Contains("leaderboard: show board_arena_1", output);
+		Assert.Contains("share to Twitter: [Dead Waves]\\nNew record!\\nKills : " + record, output);
+		Assert.Contains("share to Line: [Dead Waves]", output);
+		Assert.Equal(("LevelSelector_single", 1f), (Application.loadedLevelName, Time.timeScale));
+		Assert.Equal(("1", kills.ToString()), (Game.Prefs("plays_all"), Game.Prefs("kills_all")));
+		Assert.Equal(Game.Prefs("currentCash"), GameManager.score.ToString());
+		Assert.Contains("box \"plays : 1\"", Game.ScreenAt(output, 43.9f));
+	}
+
+	[Fact]
+	public void SmallScriptsFadeTheWaveMessageColourTheSkyMoveAwayAndPush()
+	{
+		bool shown = false;
+		float crateZ = 0;
+		Game.Run(Game.ToArena + "12 quit", steps: new[] { NoBot,
+			(7f, () => { GameManager.deadZomCount = GameManager.zomDeadLmt - 1; Game.Kill(Game.LiveZombies()[0], 3); }),
+			(7.1f, () => shown = GameObject.Find("waveMessage(Clone)")),
+			(8f, () => { GameObject.Find("fallenProp").transform.position = Vector3.zero; crateZ = GameObject.Find("crate").transform.position.z; }) });
+		Assert.True(shown);
+		Assert.Null(GameObject.Find("waveMessage(Clone)"));
+		Assert.Equal(new Color(0.55f, 0.6f, 0.7f), GameObject.Find("Skydome").renderer.material.color);
+		Assert.Equal(9999, GameObject.Find("fallenProp").transform.position.x);
+		Assert.True(GameObject.Find("crate").transform.position.z < crateZ);
+	}
 }
