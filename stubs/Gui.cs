@@ -70,12 +70,13 @@ namespace UnityEngine
 			shown.Append("  ").Append(kind).Append(" \"").Append((text ?? "").Replace("\n", "\\n")).Append("\" ").Append(where).Append('\n');
 		}
 
-		static bool Click(Rect r)
+		// The first click of this frame that the rect holds; it is used up.
+		static bool Click(Rect r, out Vector2 at)
 		{
 			int i = clicks.FindIndex(p => r.Contains(p));
-			if (i < 0) return false;
-			clicks.Clear();
-			return true;
+			at = i < 0 ? Vector2.zero : clicks[i];
+			if (i >= 0) clicks.Clear();
+			return i >= 0;
 		}
 
 		static string Name(Texture t) { return t ? "[" + (t.name != "" ? t.name : t.width + "x" + t.height) + "]" : "[]"; }
@@ -83,17 +84,13 @@ namespace UnityEngine
 		public static void Box(Rect r, string text) { if (!string.IsNullOrEmpty(text)) Add("box", text, r.ToString()); }
 		public static void Box(Rect r, Texture image) { Add("box", Name(image), r.ToString()); }
 		public static void Label(Rect r, string text) { if (!string.IsNullOrEmpty(text)) Add("label", text, r.ToString()); }
-		public static bool Button(Rect r, string text) { Add("button", text, r.ToString()); return Click(r); }
-		public static bool Button(Rect r, Texture image) { Add("button", Name(image), r.ToString()); return Click(r); }
+		public static bool Button(Rect r, string text) { Add("button", text, r.ToString()); return Click(r, out _); }
+		public static bool Button(Rect r, Texture image) { Add("button", Name(image), r.ToString()); return Click(r, out _); }
 
 		public static float HorizontalSlider(Rect r, float value, float min, float max)
 		{
-			int i = clicks.FindIndex(p => r.Contains(p));
-			if (i >= 0)
-			{
-				value = min + Mathf.Clamp01((clicks[i].x - r.x) / r.width) * (max - min);
-				clicks.Clear();
-			}
+			Vector2 at;
+			if (Click(r, out at)) value = min + Mathf.Clamp01((at.x - r.x) / r.width) * (max - min);
 			value = Mathf.Clamp(value, Math.Min(min, max), Math.Max(min, max));
 			Add("slider", value.ToString("0.##", CultureInfo.InvariantCulture), r.ToString());
 			return value;

@@ -59,14 +59,9 @@ namespace UnityEngine
 		internal override Component CloneComponent()
 		{
 			var r = (Renderer)base.CloneComponent();
-			if (shared != null) r.shared = (Material)shared.Copy();
+			if (shared != null) r.shared = new Material { name = shared.name, mainTexture = shared.mainTexture, color = shared.color };
 			return r;
 		}
-	}
-
-	static class Copies
-	{
-		internal static Object Copy(this Material m) { return new Material { name = m.name, mainTexture = m.mainTexture, color = m.color }; }
 	}
 
 	public class AnimationState
@@ -74,6 +69,7 @@ namespace UnityEngine
 		public string name;
 		public float time, speed = 1, length = 1;
 		public bool enabled;
+		internal AnimationState Copy() { return (AnimationState)MemberwiseClone(); }
 	}
 
 	public class Animation : Behaviour, IEnumerable
@@ -106,7 +102,7 @@ namespace UnityEngine
 		internal override Component CloneComponent()
 		{
 			var a = (Animation)base.CloneComponent();
-			a.states = states.ToDictionary(kv => kv.Key, kv => new AnimationState { name = kv.Value.name, time = kv.Value.time, speed = kv.Value.speed, length = kv.Value.length, enabled = kv.Value.enabled });
+			a.states = states.ToDictionary(kv => kv.Key, kv => kv.Value.Copy());
 			return a;
 		}
 	}

@@ -163,6 +163,12 @@ namespace UnityEngine
 		public void SendMessage(string methodName) { SendMessage(methodName, null); }
 		public void SendMessage(string methodName, object value)
 		{
+			if (!Deliver(methodName, value)) Runner.Log("SendMessage " + methodName + " has no receiver!");
+		}
+
+		// Calls the method on every script that has it (one that returns IEnumerator as a coroutine); false when none has.
+		internal bool Deliver(string methodName, object value)
+		{
 			bool received = false;
 			foreach (MonoBehaviour m in components.OfType<MonoBehaviour>().ToArray())
 			{
@@ -173,7 +179,7 @@ namespace UnityEngine
 				object r = Runner.Invoke(m, mi, args);
 				if (r is IEnumerator) m.StartCoroutine((IEnumerator)r);
 			}
-			if (!received) Runner.Log("SendMessage " + methodName + " has no receiver!");
+			return received;
 		}
 
 		public AudioSource audio { get { return Get<AudioSource>(); } }

@@ -157,14 +157,14 @@ namespace UnityEngine
 					if (o.gameObject != t.gameObject && Overlap(t, o)) now.Add(new KeyValuePair<Collider, Collider>(t, o));
 			foreach (var p in now.Where(p => !touching.Contains(p)).ToArray())
 			{
-				p.Key.SendTrigger("OnTriggerEnter", p.Value);
-				p.Value.SendTrigger("OnTriggerEnter", p.Key);
+				p.Key.gameObject.Deliver("OnTriggerEnter", p.Value);
+				p.Value.gameObject.Deliver("OnTriggerEnter", p.Key);
 			}
 			foreach (var p in touching.Where(p => !now.Contains(p)).ToArray())
 				if (p.Key && p.Value && p.Key.gameObject.active && p.Value.gameObject.active)
 				{
-					p.Key.SendTrigger("OnTriggerExit", p.Value);
-					p.Value.SendTrigger("OnTriggerExit", p.Key);
+					p.Key.gameObject.Deliver("OnTriggerExit", p.Value);
+					p.Value.gameObject.Deliver("OnTriggerExit", p.Key);
 				}
 			touching = now;
 		}
@@ -175,18 +175,6 @@ namespace UnityEngine
 			a.Bounds(out amin, out amax);
 			b.Bounds(out bmin, out bmax);
 			return amin.x <= bmax.x && bmin.x <= amax.x && amin.y <= bmax.y && bmin.y <= amax.y && amin.z <= bmax.z && bmin.z <= amax.z;
-		}
-	}
-
-	static class TriggerMessages
-	{
-		internal static void SendTrigger(this Collider self, string message, Collider other)
-		{
-			foreach (MonoBehaviour m in self.gameObject.components.OfType<MonoBehaviour>().ToArray())
-			{
-				var mi = Runner.FindMethod(m.GetType(), message, other);
-				if (mi != null) Runner.Invoke(m, mi, mi.GetParameters().Length == 0 ? new object[0] : new object[] { other });
-			}
 		}
 	}
 
