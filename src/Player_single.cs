@@ -484,9 +484,6 @@ public class Player_single : MonoBehaviour
             if (Input.GetMouseButton(0))
             {
                 fireGun = true;
-
-                Time.timeScale = 0;
-                spd = 0;
             }
             else
             {

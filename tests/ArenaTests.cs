@@ -60,12 +60,16 @@ public class ArenaTests
 	[Fact]
 	public void InTheEditorMouseKeysAndScrollWheelPlay()
 	{
-		Game.Run(Game.ToArena + "4.5 axis Mouse ScrollWheel -1\n4.6 axis Mouse ScrollWheel 0\n5 axis Mouse X 5\n5.5 axis Mouse X 0\n6.5 key r\n8 key escape\n9 mouse 0 down\n9.2 mouse 0 up\n10 quit",
-			editor: true, steps: (6.4f, () => Player.mag[2] = 10));
+		float yaw = 0;
+		Game.Run(Game.ToArena + "4.5 axis Mouse ScrollWheel -1\n4.6 axis Mouse ScrollWheel 0\n5 axis Mouse X 5\n5.5 axis Mouse X 0\n6.5 key r\n"
+			+ "8.5 mouse 0 down\n8.7 mouse 0 up\n8.8 axis Mouse X 5\n8.9 axis Mouse X 0\n9 key escape\n10 quit",
+			editor: true, steps: new (float, System.Action)[] { (6.4f, () => Player.mag[2] = 10), (8.7f, () => yaw = GameManager.playerTf.eulerAngles.y) });
 		Assert.Equal(2, Player.@using);
-		Assert.InRange(GameManager.playerTf.eulerAngles.y, 1, 179);
+		Assert.InRange(yaw, 1, 179);
+		Assert.Equal(1, Time.timeScale);
+		Assert.InRange(GameManager.playerTf.eulerAngles.y, yaw + 1, 179);
 		Assert.True(Player.showMenu);
-		Assert.Equal(29, Player.mag[2]);
+		Assert.InRange(Player.mag[2], 20, 28);
 	}
 
 	[Fact]
@@ -99,6 +103,14 @@ public class ArenaTests
 		Assert.True(ragdoll);
 		Assert.True(victim.gameObject.active);
 		Assert.Equal(3, GameManager.instZomCount);
+
+		// A zombie that faces its target within 20 degrees hurts it, also across north (yaw 359 to 1).
+		float health = 0;
+		Game.Run(Game.ToArena + "8 quit", steps: new (float, System.Action)[] { NoBot, (7f, () => {
+			var zombie = (Zombie_normal)Game.LiveZombies()[0].GetComponent(typeof(Zombie_normal));
+			zombie.tgTf = GameManager.playerTf; zombie.atkCount = -1; health = Player.currentHealth;
+			zombie.transform.position = zombie.tgTf.position + new Vector3(-0.05f, 0, -2); zombie.transform.rotation = Quaternion.Euler(0, 359, 0); }) });
+		Assert.True(Player.currentHealth < health);
 	}
 
 	[Fact]

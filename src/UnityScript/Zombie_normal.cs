@@ -123,7 +123,7 @@ public virtual void Update()
         }
         if (!(!(atkCount < 0))) 
         {
-            if (20 > Mathf.Abs((Mathf.Abs(tf.eulerAngles.y) - Mathf.Abs(lookAngle.y)))) 
+            if (20 > Mathf.Abs(Mathf.DeltaAngle(tf.eulerAngles.y, lookAngle.y))) 
             {
                 tgTf.SendMessage("ApplyDamage", dmg);
             }
