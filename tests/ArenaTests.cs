@@ -69,7 +69,7 @@ public class ArenaTests
 		Assert.Equal(1, Time.timeScale);
 		Assert.InRange(GameManager.playerTf.eulerAngles.y, yaw + 1, 179);
 		Assert.True(Player.showMenu);
-		Assert.InRange(Player.mag[2], 20, 28);
+		Assert.Equal(28, Player.mag[2]);
 	}
 
 	[Fact]
