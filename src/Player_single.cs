@@ -75,7 +75,7 @@ public class Player_single : MonoBehaviour
     private float recAng = 0;
 
     public int slot = 0;
-    public int @using = 0;
+    public int usingGun = 0;
     public bool isChanging = false;
     public bool isReloading = false;
 
@@ -667,27 +667,27 @@ public class Player_single : MonoBehaviour
 
         if (!isChanging && !isReloading && fireGun==true && Time.time > nextFire) 
 		{
-            if (mag[@using] != 0)
+            if (mag[usingGun] != 0)
 			{
-                nextFire = Time.time + 1 / (fireRate[@using]/60);
+                nextFire = Time.time + 1 / (fireRate[usingGun]/60);
                 isFire = true;
 
-                if (@using != 11)
+                if (usingGun != 11)
 					Fire();
 				else
 					FireShotgun();
 
                 angles = camAxis0.localEulerAngles;
-                angles.y = Mathf.Clamp(fireTimer, 0.15f, 0.75f) * acu[@using].x * Random.Range(0, 1f) * Mathf.Sign(Random.Range(-1, 1));
+                angles.y = Mathf.Clamp(fireTimer, 0.15f, 0.75f) * acu[usingGun].x * Random.Range(0, 1f) * Mathf.Sign(Random.Range(-1, 1));
                 camAxis0.localEulerAngles = angles;
                 angles = camAxis0.localEulerAngles;
-				angles.x -= Mathf.Clamp(fireTimer, 0.15f, 0.75f) * acu[@using].y * Random.Range(0.75f, 1f);
+				angles.x -= Mathf.Clamp(fireTimer, 0.15f, 0.75f) * acu[usingGun].y * Random.Range(0.75f, 1f);
                 camAxis0.localEulerAngles = angles;
-				recAng = rec[@using];
-                Vector3 boltLocal = bolt[@using].localPosition;
-				boltLocal.y = boltPos[@using];
-                bolt[@using].localPosition = boltLocal;
-				mag[@using]--;
+				recAng = rec[usingGun];
+                Vector3 boltLocal = bolt[usingGun].localPosition;
+				boltLocal.y = boltPos[usingGun];
+                bolt[usingGun].localPosition = boltLocal;
+				mag[usingGun]--;
 
 				// amoUI Update
 				amoTxtUpdate();
@@ -715,7 +715,7 @@ public class Player_single : MonoBehaviour
 
         if (timescale != 0)
         {
-            if (!isHG[@using])
+            if (!isHG[usingGun])
             {
                 if (!isAiming)
                 {
@@ -762,17 +762,17 @@ public class Player_single : MonoBehaviour
 
         // boltAnim
 
-        if (mag[@using] != 0)
+        if (mag[usingGun] != 0)
         {
-            Vector3 boltLocal = bolt[@using].localPosition;
-            boltLocal.y = Mathf.MoveTowards(boltLocal.y, 0, dTime * fireRate[@using] * 0.01f * boltPos[@using]);
-            bolt[@using].localPosition = boltLocal;
+            Vector3 boltLocal = bolt[usingGun].localPosition;
+            boltLocal.y = Mathf.MoveTowards(boltLocal.y, 0, dTime * fireRate[usingGun] * 0.01f * boltPos[usingGun]);
+            bolt[usingGun].localPosition = boltLocal;
         }
         else
         {
-            Vector3 boltLocal = bolt[@using].localPosition;
-            boltLocal.y = boltPos[@using];
-            bolt[@using].localPosition = boltLocal;
+            Vector3 boltLocal = bolt[usingGun].localPosition;
+            boltLocal.y = boltPos[usingGun];
+            bolt[usingGun].localPosition = boltLocal;
         }
 
         // bobbing
@@ -846,7 +846,7 @@ public class Player_single : MonoBehaviour
 
         if (isAiming)
         {
-            if (!isHG[@using])
+            if (!isHG[usingGun])
             {
                 angles = gunCam.transform.localEulerAngles;
                 angles.x = armAxis1.localEulerAngles.x;
@@ -937,7 +937,7 @@ public class Player_single : MonoBehaviour
             float adsFov = 40;
             float gunFov = 1;
 
-            if (@using == 6 || @using == 10)
+            if (usingGun == 6 || usingGun == 10)
             {
                 adsFov = 15;
                 gunFov = 0.3f;
@@ -962,13 +962,13 @@ public class Player_single : MonoBehaviour
                 // fov
                 lvlCam.fieldOfView = Mathf.Lerp(lvlCam.fieldOfView, adsFov, dTime * AdsSpd);
                 gunCam.fieldOfView = Mathf.Lerp(gunCam.fieldOfView, adsFov * gunFov, dTime * AdsSpd);
-                armAxis2.localPosition = Vector3.Lerp(armAxis2.localPosition, adsPos[@using], dTime * AdsSpd);
+                armAxis2.localPosition = Vector3.Lerp(armAxis2.localPosition, adsPos[usingGun], dTime * AdsSpd);
 
                 if (lvlCam.fieldOfView - adsFov <= 0.1f)
                 {
-                    if (Mathf.Abs(Mathf.Abs(armAxis2.localPosition.x) - Mathf.Abs(adsPos[@using].x)) <= 0.00001f)
+                    if (Mathf.Abs(Mathf.Abs(armAxis2.localPosition.x) - Mathf.Abs(adsPos[usingGun].x)) <= 0.00001f)
                     {
-                        if (Mathf.Abs(Mathf.Abs(armAxis2.localPosition.y) - Mathf.Abs(adsPos[@using].y)) <= 0.00001f)
+                        if (Mathf.Abs(Mathf.Abs(armAxis2.localPosition.y) - Mathf.Abs(adsPos[usingGun].y)) <= 0.00001f)
                         {
                             doneAim = true;
                         }
@@ -980,7 +980,7 @@ public class Player_single : MonoBehaviour
         }
         else
         {
-            if (@using == 6 || @using == 10)
+            if (usingGun == 6 || usingGun == 10)
             {
                 Color pC=rtcl.guiTexture.color;
                 pC.a = 0f;
@@ -1097,18 +1097,18 @@ public class Player_single : MonoBehaviour
 
     public void FireSfx()
     {
-        audio.PlayOneShot(fireSfx[@using], sfxVol[@using]);
+        audio.PlayOneShot(fireSfx[usingGun], sfxVol[usingGun]);
     }
 
     public IEnumerator MuzzleFlash()
     {
         flashPar.active = true;
-        flashPar.position = flashPos[@using].position;
-        flashPar.eulerAngles = flashPos[@using].eulerAngles;
+        flashPar.position = flashPos[usingGun].position;
+        flashPar.eulerAngles = flashPos[usingGun].eulerAngles;
 
         for(int i=0; flash.Length > i; i++)
         {
-            float size = Random.Range(flashSize[@using].x, flashSize[@using].y);
+            float size = Random.Range(flashSize[usingGun].x, flashSize[usingGun].y);
             flash[i].localScale = new Vector3(size, size, size);
             flash[i].localEulerAngles = new Vector3(-90 + Random.Range(-40, 40), Random.Range(-40, 40), Random.Range(-40, 40));
         }
@@ -1126,7 +1126,7 @@ public class Player_single : MonoBehaviour
         {
             yield break;
         }
-        else if (amo[@using] == 0 || mag[@using]==magCap[@using])
+        else if (amo[usingGun] == 0 || mag[usingGun]==magCap[usingGun])
         {
             yield break;
         }
@@ -1141,7 +1141,7 @@ public class Player_single : MonoBehaviour
 
         Vector3 angles;
 
-        if (!isHG[@using])
+        if (!isHG[usingGun])
         {
             while (Mathf.DeltaAngle(armAxis0.localEulerAngles.x, 23) > 5)
             {
@@ -1168,28 +1168,28 @@ public class Player_single : MonoBehaviour
             }
         }
         
-        yield return new WaitForSeconds(relTime[@using]);
+        yield return new WaitForSeconds(relTime[usingGun]);
 
         // ---
 
-        int space = magCap[@using] - mag[@using];
+        int space = magCap[usingGun] - mag[usingGun];
 
-        amo[@using] -= space;
+        amo[usingGun] -= space;
 
-        mag[@using]=Mathf.Clamp(magCap[@using]+amo[@using],0,magCap[@using]);
+        mag[usingGun]=Mathf.Clamp(magCap[usingGun]+amo[usingGun],0,magCap[usingGun]);
 
-        if (magCap[@using] == space && magCap[@using] == mag[@using])
+        if (magCap[usingGun] == space && magCap[usingGun] == mag[usingGun])
         {
-            amo[@using] += 1;
-            mag[@using] -= 1;
+            amo[usingGun] += 1;
+            mag[usingGun] -= 1;
         }
 
-        if (amo[@using] <= 0)
-            amo[@using] = 0;
+        if (amo[usingGun] <= 0)
+            amo[usingGun] = 0;
 
         amoTxtUpdate();
 
-        if (!isHG[@using])
+        if (!isHG[usingGun])
         {
             while (Mathf.DeltaAngle(armAxis0.localEulerAngles.x, 0) < -0.1f)
             {
@@ -1249,7 +1249,7 @@ public class Player_single : MonoBehaviour
 
         Vector3 angles;
 
-        if (!isHG[@using])
+        if (!isHG[usingGun])
         {
             while (Mathf.DeltaAngle(armAxis0.localEulerAngles.x, 60) > 5)
             {
@@ -1276,7 +1276,7 @@ public class Player_single : MonoBehaviour
             }
         }
 
-        guns[@using].active = false;
+        guns[usingGun].active = false;
 
         // ---
 
@@ -1287,9 +1287,9 @@ public class Player_single : MonoBehaviour
         if (slot == -1)
             slot = 1;
 
-        @using = LevelSelector_single.wepSlot[slot];
+        usingGun = LevelSelector_single.wepSlot[slot];
 
-        if (@using == 6 || @using == 10)
+        if (usingGun == 6 || usingGun == 10)
         {
             Color reticle = rtcl.guiTexture.color;
             reticle.a = 0;
@@ -1304,7 +1304,7 @@ public class Player_single : MonoBehaviour
             rtcl.guiTexture.texture = rtclTex;
         }
         
-        if (isHG[@using])
+        if (isHG[usingGun])
         {
             angles = armAxis0.localEulerAngles;
             angles.x = 90;
@@ -1334,13 +1334,13 @@ public class Player_single : MonoBehaviour
 
         // ---
 
-        guns[@using].active = true;
+        guns[usingGun].active = true;
 
         amoTxtUpdate();
 
-        dmg = dmgs[@using];
+        dmg = dmgs[usingGun];
 
-        if (!isHG[@using])
+        if (!isHG[usingGun])
         {
             while (Mathf.DeltaAngle(armAxis0.localEulerAngles.x, 0) < -0.1f)
             {
@@ -1401,7 +1401,7 @@ public class Player_single : MonoBehaviour
 
     public void amoTxtUpdate()
     {
-        ammoTxt.text = mag[@using] + " / " + amo[@using];
+        ammoTxt.text = mag[usingGun] + " / " + amo[usingGun];
     }
 
     // takeDmg ---

@@ -49,7 +49,7 @@ public class ArenaTests
 
 		Game.Run(Game.ToArena + "4 tap 1250 670\n6 tap 1020 280\n6.5 quit",
 			steps: new[] { NoBot, (2f, () => LevelSelector_single.wepSlot[1] = 11), (5.9f, placeZombie) });
-		Assert.Equal(11, Player.@using);
+		Assert.Equal(11, Player.usingGun);
 		Assert.Equal(5, GameObject.FindGameObjectsWithTag("Untagged").Count(g => g.name == "blood(Clone)"));
 
 		Game.Run(Game.ToArena + "4 tap 1250 670\n5 tap 1216 115\n6.5 quit", steps: (2f, () => LevelSelector_single.wepSlot[1] = 6));
@@ -64,7 +64,7 @@ public class ArenaTests
 		Game.Run(Game.ToArena + "4.5 axis Mouse ScrollWheel -1\n4.6 axis Mouse ScrollWheel 0\n5 axis Mouse X 5\n5.5 axis Mouse X 0\n6.5 key r\n"
 			+ "8.5 mouse 0 down\n8.7 mouse 0 up\n8.8 axis Mouse X 5\n8.9 axis Mouse X 0\n9 key escape\n10 quit",
 			editor: true, steps: new (float, System.Action)[] { (6.4f, () => Player.mag[2] = 10), (8.7f, () => yaw = GameManager.playerTf.eulerAngles.y) });
-		Assert.Equal(2, Player.@using);
+		Assert.Equal(2, Player.usingGun);
 		Assert.InRange(yaw, 1, 179);
 		Assert.Equal(1, Time.timeScale);
 		Assert.InRange(GameManager.playerTf.eulerAngles.y, yaw + 1, 179);

@@ -60,7 +60,7 @@ public class ShopTests
 		string menu = Game.ScreenAt(output, 7.4f);
 		Assert.Contains("button \"SCAR-H\\n2000 $\"", menu);
 		Assert.Contains("box \"dmg : 18\"", menu);
-		Assert.Equal((3000, 4, 4), (GameManager.cash, LevelSelector_single.wepSlot[0], Player.@using));
+		Assert.Equal((3000, 4, 4), (GameManager.cash, LevelSelector_single.wepSlot[0], Player.usingGun));
 		Assert.Equal(1, Time.timeScale);
 		Assert.Null(GameObject.Find("WeaponBuyingMenu(Clone)"));
 	}
@@ -71,7 +71,7 @@ public class ShopTests
 		string output = Game.Run(Game.ToArena + Path(ToWeapons) + "6.5 tap 640 130\n7 tap 750 360\n7.5 tap 1088 36\n8 tap 1088 684\n9 quit",
 			steps: new[] { NoBot, (6f, () => GameManager.cash = 5000) });
 		Assert.Contains("button \"Not enough money\"", Game.ScreenAt(output, 7.4f));
-		Assert.Equal((5000, 12, 12), (GameManager.cash, LevelSelector_single.wepSlot[0], Player.@using));
+		Assert.Equal((5000, 12, 12), (GameManager.cash, LevelSelector_single.wepSlot[0], Player.usingGun));
 		Assert.Equal(1, Time.timeScale);
 	}
 

@@ -49,7 +49,7 @@ public class VendingMachine : MonoBehaviour
 					if (type == 0)
 					{
 						int weaponNum;
-						weaponNum = GameManager.playerScr.@using ;
+						weaponNum = GameManager.playerScr.usingGun ;
 						cost = costMulti * (GameManager.playerScr.amoCap[weaponNum] - GameManager.playerScr.amo[weaponNum]);
 						if (GameManager.cash < cost)
 							cost = costMulti * (GameManager.cash / costMulti);
@@ -122,7 +122,7 @@ public class VendingMachine : MonoBehaviour
 				if (type == 0)
 				{
 					int weaponNum;
-					weaponNum = GameManager.playerScr.@using ;
+					weaponNum = GameManager.playerScr.usingGun ;
 					price = costMulti * (GameManager.playerScr.amoCap[weaponNum] - GameManager.playerScr.amo[weaponNum]);
 					if (GameManager.cash > price)
 					{

@@ -124,7 +124,7 @@ public virtual void OnGUI()
     {
         GameManager.AddCash(-wepPrice, 1);
         LevelSelector_single.wepSlot[GameManager.playerScr.slot] = gunIdNum[selecting];
-        int usingGun = GameManager.playerScr.@using;
+        int usingGun = GameManager.playerScr.usingGun;
         GameManager.playerScr.amo[usingGun] = 200;
         GameManager.playerScr.mag[usingGun] = GameManager.playerScr.magCap[usingGun];
         GameManager.playerTf.SendMessage("ChangeGun", 0);
