@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using UnityScript.Lang;
 
 [Serializable]
 public class WeaponBuyingMenu : MonoBehaviour
@@ -13,35 +12,35 @@ public  WeaponBuyingMenu()
     wepBoxY = 5;
 }
 
-private float w = default(float);
+private float w;
 
-private float h = default(float);
+private float h;
 
-public GUISkin guiSkin = default(GUISkin);
+public GUISkin guiSkin;
 
 public int selecting = 0;
 
-public int[] gunIdNum = default(int[]);
+public int[] gunIdNum;
 
-public string[] gunPrice = default(string[]);
+public string[] gunPrice;
 
-public string[] gunName = default(string[]);
+public string[] gunName;
 
-public Texture2D[] gunTex = default(Texture2D[]);
+public Texture2D[] gunTex;
 
-public string[] gunDmg = default(string[]);
+public string[] gunDmg;
 
-public string[] gunRpm = default(string[]);
+public string[] gunRpm;
 
-public string[] gunRec = default(string[]);
+public string[] gunRec;
 
-public string[] gunAmo = default(string[]);
+public string[] gunAmo;
 
-public float wepRatio = default(float);
+public float wepRatio;
 
-public int wepBoxX = default(int);
+public int wepBoxX;
 
-public int wepBoxY = default(int);
+public int wepBoxY;
 
 public virtual void Start()
 {
@@ -58,7 +57,7 @@ public virtual void OnGUI()
     GUI.Box(new Rect(0, 0, w, h), string.Empty);
     GUI.Box(new Rect(0, 0, w, h), string.Empty);
     GUI.Box(new Rect(0, 0, w, h), string.Empty);
-    int buyingNum = Extensions.get_length((Array)(gunPrice));
+    int buyingNum = gunPrice.Length;
     float btnBoxSectionW = wepRatio * w;
     float wepBoxW = btnBoxSectionW / wepBoxX;
     float wepBoxH = h / wepBoxY;

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using UnityScript.Lang;
 using System.Collections;
 
 [Serializable]
@@ -15,49 +14,49 @@ public  Zombie_normal()
     atkRate = 0.5f;
 }
 
-public AudioClip[] atkSfx = default(AudioClip[]);
+public AudioClip[] atkSfx;
 
-public AudioClip[] shoutSfx = default(AudioClip[]);
+public AudioClip[] shoutSfx;
 
-public float hp = default(float);
+public float hp;
 
-public float dmg = default(float);
+public float dmg;
 
-public float spd = default(float);
+public float spd;
 
-public bool crw = default(bool);
+public bool crw;
 
-public float atkAnimRate = default(float);
+public float atkAnimRate;
 
-public float atkRate = default(float);
+public float atkRate;
 
-public float atkAnimCount = default(float);
+public float atkAnimCount;
 
-public float atkCount = default(float);
+public float atkCount;
 
-public GameObject skin = default(GameObject);
+public GameObject skin;
 
-public Texture2D[] tex = default(Texture2D[]);
+public Texture2D[] tex;
 
-public Transform tgTf = default(Transform);
+public Transform tgTf;
 
-public GameObject ragDoll = default(GameObject);
+public GameObject ragDoll;
 
-private GameObject myRagDoll = default(GameObject);
+private GameObject myRagDoll;
 
-private Transform tf = default(Transform);
+private Transform tf;
 
-private bool isAtk = default(bool);
+private bool isAtk;
 
-private bool isDead = default(bool);
+private bool isDead;
 
-private string[] walkAnims = default(string[]);
+private string[] walkAnims;
 
-private string[] atkAnims = default(string[]);
+private string[] atkAnims;
 
-private NavMeshAgent agent = default(NavMeshAgent);
+private NavMeshAgent agent;
 
-private int texNum = default(int);
+private int texNum;
 
 public virtual IEnumerator Start()
 {
@@ -75,16 +74,16 @@ public virtual IEnumerator Start()
     {
         crw = false;
     }
-    tgTf = GameManager.human[UnityEngine.Random.Range(0, Extensions.get_length((Array)(GameManager.human)))];
+    tgTf = GameManager.human[UnityEngine.Random.Range(0, GameManager.human.Length)];
     while (!tgTf) 
     {
         yield return null;
-        tgTf = GameManager.human[UnityEngine.Random.Range(0, Extensions.get_length((Array)(GameManager.human)))];
+        tgTf = GameManager.human[UnityEngine.Random.Range(0, GameManager.human.Length)];
     }
     agent = (NavMeshAgent)GetComponent(typeof(NavMeshAgent));
     walkAnims = new string[] { "Walk_1", "Walk_2", "Walk_3", "Walk_5" };
     atkAnims = new string[] { "Attack_1", "Attack_2", "Attack_3" };
-    texNum = UnityEngine.Random.Range(0, Extensions.get_length((Array)(tex)));
+    texNum = UnityEngine.Random.Range(0, tex.Length);
     skin.renderer.material.mainTexture = tex[texNum];
     if (crw) 
     {
@@ -95,7 +94,7 @@ public virtual IEnumerator Start()
     }
     while (true) 
     {
-        audio.PlayOneShot(shoutSfx[UnityEngine.Random.Range(0, Extensions.get_length((Array)(shoutSfx)))], 0.5f);
+        audio.PlayOneShot(shoutSfx[UnityEngine.Random.Range(0, shoutSfx.Length)], 0.5f);
         yield return new WaitForSeconds(UnityEngine.Random.Range(3f, 6f));
     }
 }
@@ -191,7 +190,7 @@ public virtual IEnumerator ApplyDamage(float[] dmgInf)
         doll.animation[playing].time = animation[playing].time;
         yield return null;
         doll.animation.enabled = false;
-        int dmgPos = default(int);
+        int dmgPos = 0;
         int head = 1;
         if (0 <= dmgInf[1]) 
         {
@@ -208,7 +207,7 @@ public virtual IEnumerator ApplyDamage(float[] dmgInf)
         }
         GameManager.AddCash((Mathf.RoundToInt(spd) * 40), head);
         Vector2 dmgVec = new Vector2((tf.position.x - dmgInf[3]), (tf.position.z - dmgInf[4]));
-        Vector2 dmgVecNormal = default(Vector2);
+        Vector2 dmgVecNormal;
         if (Mathf.Abs(dmgVec.x) > Mathf.Abs(dmgVec.y)) 
         {
             dmgVecNormal = new Vector2((1 * Mathf.Sign(dmgVec.x)), ((Mathf.Abs((dmgVec.y / dmgVec.x)) * Mathf.Sign(dmgVec.y))));
@@ -287,10 +286,10 @@ public virtual void SetMoveAnim()
 
 public virtual void Attack()
 {
-    audio.PlayOneShot(atkSfx[UnityEngine.Random.Range(0, Extensions.get_length((Array)(atkSfx)))], 0.5f);
+    audio.PlayOneShot(atkSfx[UnityEngine.Random.Range(0, atkSfx.Length)], 0.5f);
     if (!crw) 
     {
-        int animNum = UnityEngine.Random.Range(0, Extensions.get_length((Array)(atkAnims)));
+        int animNum = UnityEngine.Random.Range(0, atkAnims.Length);
         animation[atkAnims[animNum]].speed = Mathf.Clamp((spd / 3), 1f, 2.3333333f);
         animation.CrossFade(atkAnims[animNum]);
     }
