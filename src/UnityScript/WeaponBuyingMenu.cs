@@ -64,7 +64,7 @@ public virtual void OnGUI()
     int nowMoney = GameManager.cash;
     for (int i = 0; i < buyingNum; i++)
     {
-        if (((LevelSelector_single.wepSlot[0] == gunIdNum[i]) || (LevelSelector_single.wepSlot[1] == gunIdNum[i])) || (int.Parse(gunPrice[i]) > nowMoney)) 
+        if (LevelSelector_single.wepSlot[0] == gunIdNum[i] || LevelSelector_single.wepSlot[1] == gunIdNum[i] || int.Parse(gunPrice[i]) > nowMoney) 
         {
             GUI.skin.button.normal.textColor = Color.red;
         }
@@ -77,7 +77,7 @@ public virtual void OnGUI()
         {
             wepName += " [MOD]";
         }
-        if (GUI.Button(new Rect(wepBoxW * (i / wepBoxY), ((wepBoxH * i) - ((wepBoxH * (i / wepBoxY)) * wepBoxY)), wepBoxW, wepBoxH), ((((wepName + "\n") + gunPrice[i]) + " $"))))
+        if (GUI.Button(new Rect(wepBoxW * (i / wepBoxY), wepBoxH * i - wepBoxH * (i / wepBoxY) * wepBoxY, wepBoxW, wepBoxH), wepName + "\n" + gunPrice[i] + " $"))
         {
             selecting = i;
         }
@@ -86,7 +86,7 @@ public virtual void OnGUI()
     float btnBoxSectionBtnH = h / 10;
     GUI.skin.box.alignment = TextAnchor.MiddleCenter;
     GUI.skin.button.normal.textColor = Color.red;
-    if (GUI.Button(new Rect(btnBoxSectionW, (btnBoxSectionBtnH * 0), (w - btnBoxSectionW), btnBoxSectionBtnH), "back"))
+    if (GUI.Button(new Rect(btnBoxSectionW, 0, w - btnBoxSectionW, btnBoxSectionBtnH), "back"))
     {
         Time.timeScale = 1f;
         GameManager.playerScr.enableBtns = true;
@@ -99,27 +99,27 @@ public virtual void OnGUI()
     {
         wepName1 += " [MOD]";
     }
-    GUI.Box(new Rect(btnBoxSectionW, (btnBoxSectionBtnH * 1), (w - btnBoxSectionW), btnBoxSectionBtnH), wepName1);
-    GUI.Box(new Rect(btnBoxSectionW, (btnBoxSectionBtnH * 2), (w - btnBoxSectionW), (btnBoxSectionBtnH * 2)), gunTex[selecting]);
+    GUI.Box(new Rect(btnBoxSectionW, btnBoxSectionBtnH * 1, w - btnBoxSectionW, btnBoxSectionBtnH), wepName1);
+    GUI.Box(new Rect(btnBoxSectionW, btnBoxSectionBtnH * 2, w - btnBoxSectionW, btnBoxSectionBtnH * 2), gunTex[selecting]);
     GUI.skin.box.alignment = TextAnchor.MiddleLeft;
     float gunDmgUpToMod = float.Parse(gunDmg[selecting]);
     if (LevelSelector_single.gunModBool[gunIdNum[selecting]]) 
     {
         gunDmgUpToMod *= 1.25f;
     }
-    GUI.Box(new Rect(btnBoxSectionW, (btnBoxSectionBtnH * 4), (w - btnBoxSectionW), btnBoxSectionBtnH), (("dmg : " + gunDmgUpToMod)));
-    GUI.Box(new Rect(btnBoxSectionW, (btnBoxSectionBtnH * 5), (w - btnBoxSectionW), btnBoxSectionBtnH), (("rpm : " + gunRpm[selecting])));
-    GUI.Box(new Rect(btnBoxSectionW, (btnBoxSectionBtnH * 6), (w - btnBoxSectionW), btnBoxSectionBtnH), (("stb  : " + gunRec[selecting])));
-    GUI.Box(new Rect(btnBoxSectionW, (btnBoxSectionBtnH * 7), (w - btnBoxSectionW), btnBoxSectionBtnH), (("mag : " + gunAmo[selecting])));
-    GUI.Box(new Rect(btnBoxSectionW, (btnBoxSectionBtnH * 8), (w - btnBoxSectionW), btnBoxSectionBtnH), (("   $    : " + gunPrice[selecting])));
+    GUI.Box(new Rect(btnBoxSectionW, btnBoxSectionBtnH * 4, w - btnBoxSectionW, btnBoxSectionBtnH), "dmg : " + gunDmgUpToMod);
+    GUI.Box(new Rect(btnBoxSectionW, btnBoxSectionBtnH * 5, w - btnBoxSectionW, btnBoxSectionBtnH), "rpm : " + gunRpm[selecting]);
+    GUI.Box(new Rect(btnBoxSectionW, btnBoxSectionBtnH * 6, w - btnBoxSectionW, btnBoxSectionBtnH), "stb  : " + gunRec[selecting]);
+    GUI.Box(new Rect(btnBoxSectionW, btnBoxSectionBtnH * 7, w - btnBoxSectionW, btnBoxSectionBtnH), "mag : " + gunAmo[selecting]);
+    GUI.Box(new Rect(btnBoxSectionW, btnBoxSectionBtnH * 8, w - btnBoxSectionW, btnBoxSectionBtnH), "   $    : " + gunPrice[selecting]);
     string buyBtn = "buy";
     int wepPrice = int.Parse(gunPrice[selecting]);
-    if (((LevelSelector_single.wepSlot[0] == gunIdNum[selecting]) || (LevelSelector_single.wepSlot[1] == gunIdNum[selecting])) || (wepPrice > nowMoney)) 
+    if (LevelSelector_single.wepSlot[0] == gunIdNum[selecting] || LevelSelector_single.wepSlot[1] == gunIdNum[selecting] || wepPrice > nowMoney) 
     {
         buyBtn = "Not enough money";
         GUI.skin.button.normal.textColor = Color.red;
     }
-    if (GUI.Button(new Rect(btnBoxSectionW, (btnBoxSectionBtnH * 9), (w - btnBoxSectionW), btnBoxSectionBtnH), buyBtn) && (buyBtn != "Not enough money"))
+    if (GUI.Button(new Rect(btnBoxSectionW, btnBoxSectionBtnH * 9, w - btnBoxSectionW, btnBoxSectionBtnH), buyBtn) && buyBtn != "Not enough money")
     {
         GameManager.AddCash(-wepPrice, 1);
         LevelSelector_single.wepSlot[GameManager.playerScr.slot] = gunIdNum[selecting];

@@ -64,7 +64,7 @@ public virtual IEnumerator Start()
     spd = UnityEngine.Random.Range(GameManager.zomSkillMin, GameManager.zomSkillMax);
     hp = 100 * (GameManager.wave * 0.4f);
     dmg = Mathf.Clamp(6 * (GameManager.wave * 0.35f), 4f, 16f);
-    atkRate = Mathf.Clamp((1.5f - (spd * 0.1f)), 0.5f, 1.5f);
+    atkRate = Mathf.Clamp(1.5f - spd * 0.1f, 0.5f, 1.5f);
     if (GameManager.zomCrwRatio > UnityEngine.Random.value) 
     {
         spd = 1;
@@ -108,19 +108,19 @@ public virtual void Update()
     Vector3 tgPos = tgTf.position;
     Vector3 pos = tf.position;
     agent.SetDestination(tgPos);
-    if ((Vector3.Distance(tgPos, pos) < 3.5f)) 
+    if (Vector3.Distance(tgPos, pos) < 3.5f) 
     {
         isAtk = true;
-        Vector3 lookAngle = Quaternion.LookRotation((tgPos - pos)).eulerAngles;
+        Vector3 lookAngle = Quaternion.LookRotation(tgPos - pos).eulerAngles;
         lookAngle.x = 0;
         lookAngle.z = 0;
-        tf.rotation = Quaternion.Slerp(tf.rotation, Quaternion.Euler(lookAngle), (Time.deltaTime * 1.5f));
-        if (!(!(atkAnimCount < 0))) 
+        tf.rotation = Quaternion.Slerp(tf.rotation, Quaternion.Euler(lookAngle), Time.deltaTime * 1.5f);
+        if (atkAnimCount < 0) 
         {
             Attack();
             atkAnimCount = atkAnimRate;
         }
-        if (!(!(atkCount < 0))) 
+        if (atkCount < 0) 
         {
             if (20 > Mathf.Abs(Mathf.DeltaAngle(tf.eulerAngles.y, lookAngle.y))) 
             {
@@ -173,7 +173,7 @@ public virtual IEnumerator ApplyDamage(float[] dmgInf)
         GameObject doll = null;
         if (!myRagDoll) 
         {
-            doll = (GameObject)(Instantiate(ragDoll, tf.position, tf.rotation));
+            doll = (GameObject)Instantiate(ragDoll, tf.position, tf.rotation);
             doll.SendMessage("DeadFX_1", texNum);
             myRagDoll = doll;
         }
@@ -205,16 +205,16 @@ public virtual IEnumerator ApplyDamage(float[] dmgInf)
             dmgPos = 0;
             head = 2;
         }
-        GameManager.AddCash((Mathf.RoundToInt(spd) * 40), head);
-        Vector2 dmgVec = new Vector2((tf.position.x - dmgInf[3]), (tf.position.z - dmgInf[4]));
+        GameManager.AddCash(Mathf.RoundToInt(spd) * 40, head);
+        Vector2 dmgVec = new Vector2(tf.position.x - dmgInf[3], tf.position.z - dmgInf[4]);
         Vector2 dmgVecNormal;
         if (Mathf.Abs(dmgVec.x) > Mathf.Abs(dmgVec.y)) 
         {
-            dmgVecNormal = new Vector2((1 * Mathf.Sign(dmgVec.x)), ((Mathf.Abs((dmgVec.y / dmgVec.x)) * Mathf.Sign(dmgVec.y))));
+            dmgVecNormal = new Vector2(Mathf.Sign(dmgVec.x), Mathf.Abs(dmgVec.y / dmgVec.x) * Mathf.Sign(dmgVec.y));
         }
         else 
         {
-            dmgVecNormal = new Vector2(((Mathf.Abs((dmgVec.x / dmgVec.y)) * Mathf.Sign(dmgVec.x))), (1 * Mathf.Sign(dmgVec.y)));
+            dmgVecNormal = new Vector2(Mathf.Abs(dmgVec.x / dmgVec.y) * Mathf.Sign(dmgVec.x), Mathf.Sign(dmgVec.y));
         }
         float[] deadInf = { dmgPos, dmgInf[0], dmgVecNormal.x, dmgVecNormal.y };
         doll.SendMessage("DeadFX_2", deadInf);
@@ -226,7 +226,7 @@ public virtual void Restart()
 {
     hp = 100 * (GameManager.wave * 0.4f);
     dmg = Mathf.Clamp(6 * (GameManager.wave * 0.35f), 4f, 16f);
-    atkRate = Mathf.Clamp((1.5f - (spd * 0.1f)), 0.5f, 1.5f);
+    atkRate = Mathf.Clamp(1.5f - spd * 0.1f, 0.5f, 1.5f);
     isDead = false;
     agent.Stop(false);
     spd = UnityEngine.Random.Range(GameManager.zomSkillMin, GameManager.zomSkillMax);
@@ -290,7 +290,7 @@ public virtual void Attack()
     if (!crw) 
     {
         int animNum = UnityEngine.Random.Range(0, atkAnims.Length);
-        animation[atkAnims[animNum]].speed = Mathf.Clamp((spd / 3), 1f, 2.3333333f);
+        animation[atkAnims[animNum]].speed = Mathf.Clamp(spd / 3, 1f, 2.3333333f);
         animation.CrossFade(atkAnims[animNum]);
     }
     else 

@@ -5,11 +5,6 @@ using UnityEngine;
 public class rigidtest : MonoBehaviour
 {
 
-public  rigidtest()
-{
-    
-}
-
 public virtual void Start()
 {
     rigidbody.AddForce(-transform.forward * 5000);
