@@ -79,8 +79,8 @@ public class LevelSelector_single : MonoBehaviour
 	{
 		DontDestroyOnLoad(gameObject);
 		Screen.sleepTimeout = -1;
-		w = (float)Screen.width;
-		h = (float)Screen.height;
+		w = Screen.width;
+		h = Screen.height;
 
 		if(PlayerPrefs.HasKey("graphicQuality"))
 		{
@@ -511,7 +511,7 @@ public class LevelSelector_single : MonoBehaviour
 					
 				//[ qlt1 ]
 				if(i==PlayerPrefs.GetInt("aimMode"))
-					str1 = "[ "+ str1 + " ]".ToString();
+					str1 = "[ "+ str1 + " ]";
 			
 				if(GUI.Button(new Rect(cashe2+cashe4/3*i,cashe3,cashe4/3,cashe1),str1))
 					PlayerPrefs.SetInt("aimMode",i);
@@ -553,7 +553,7 @@ public class LevelSelector_single : MonoBehaviour
 					
 				//[ qlt1 ]
 				if(i==PlayerPrefs.GetInt("graphicQuality"))
-					str1 = "[ "+ str1 + " ]".ToString();
+					str1 = "[ "+ str1 + " ]";
 			
 				if(GUI.Button(new Rect(cashe2+cashe4/3*i,rect.y+inter*4*.8f,cashe4/3,inter),str1))
 				{
@@ -693,10 +693,9 @@ public class LevelSelector_single : MonoBehaviour
 			if(!File.Exists(path))
 			{
 				WWW www = new WWW(fileUrls[ii]+fileNames[ii]);
-				yield return (object)www;
+				yield return www;
 				if(www.error == null)
 				{
-					Texture2D temp = www.texture;
 					File.WriteAllBytes(path,www.bytes);
 				}
 				else

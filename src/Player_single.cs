@@ -441,10 +441,6 @@ public class Player_single : MonoBehaviour
         dmg = dmgs[0];
 
         enemTag = "B";
-        string spwnTag = "SpawnerB";
-
-        if (enemTag == "B")
-            spwnTag = "SpawnerA";
 
         GameObject[] objs = GameObject.FindGameObjectsWithTag("Spawnner");
         spawnPos = new Transform[objs.Length];

@@ -6,12 +6,10 @@ public class PositionReSetter : MonoBehaviour
 {
 	public virtual IEnumerator Start()
 	{
-		Transform mtf;
-		mtf = transform;
+		Transform mtf = transform;
 		while (true)
 		{
-			Vector3 pos;
-			pos = mtf.position;
+			Vector3 pos = mtf.position;
 			pos.x = 9999f;
 			mtf.position = pos;
 			yield return new WaitForSeconds(2f);

@@ -15,7 +15,7 @@ public class Ragdoll : MonoBehaviour
 		cam.active = true;
 		vig.parent = null;
 		vig.position = Vector3.zero;
-		vig.guiTexture.pixelInset = new Rect((float)0, (float)0, (float)Screen.width, (float)Screen.height);
+		vig.guiTexture.pixelInset = new Rect(0, 0, Screen.width, Screen.height);
 		if (PlayerPrefs.GetInt(Application.loadedLevelName+"_record_kill") < GameManager.kills )
 		{
 			PlayerPrefs.SetInt(Application.loadedLevelName + "_record_kill",GameManager.kills );
@@ -39,8 +39,7 @@ public class Ragdoll : MonoBehaviour
 		}
 		while (!exsitting)
 		{
-			Color color;
-			color = vig.guiTexture.color;
+			Color color = vig.guiTexture.color;
 			color.a = 1 - Time.timeScale;
 			vig.guiTexture.color = color;
 			AudioListener.volume = Time.timeScale * defVol;
@@ -73,11 +72,9 @@ public class Ragdoll : MonoBehaviour
                 GUI.Box(new Rect((w-w*0.5f)/2 - (w -w * 0.6f)/3,(h - h * 0.8f) / 2 + h * 0.1f + h * 0.2f,w * 0.5f,h * 0.2f),"kills : " + GameManager.kills);
                 GUI.Box(new Rect((w-w*0.5f)/2 - (w -w * 0.6f)/3,(h - h * 0.8f) / 2 + h * 0.1f + h * 0.4f,w * 0.5f,h * 0.2f),"money : " + GameManager.score);
                  GUI.skin.box.alignment = TextAnchor.MiddleCenter;
-                 float ss;
-                 ss = h * 0.8f / 8;
+                 float ss = h * 0.8f / 8;
                  GUI.Box(new Rect( w - ((w - w * 0.6f) / 2  - (w -w * 0.6f) / 3 + w * 0.2f), (h - h *0.8f) / 2 ,w * 0.2f,ss) ,"my record");
-			string txt;
-			txt = "Kills : "+PlayerPrefs.GetInt(Application.loadedLevelName+"_record_kill")+"\nWaves : "+PlayerPrefs.GetInt(Application.loadedLevelName+"_record_wave");
+			string txt = "Kills : "+PlayerPrefs.GetInt(Application.loadedLevelName+"_record_kill")+"\nWaves : "+PlayerPrefs.GetInt(Application.loadedLevelName+"_record_wave");
                  GUI.Box(new Rect( w - ((w - w * 0.6f) / 2  - (w -w * 0.6f) / 3 + w * 0.2f), (h - h *0.8f) / 2 + ss ,w * 0.2f,ss*2),txt );
                  if (GUI.Button(new Rect( w - ((w - w * 0.6f) / 2  - (w -w * 0.6f) / 3 + w * 0.2f), (h - h *0.8f) / 2 + ss * 3 ,w * 0.2f,ss),"leader board"))
 			{

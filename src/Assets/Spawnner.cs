@@ -17,12 +17,10 @@ public class Spawnner : MonoBehaviour
 	public virtual IEnumerator Start()
 	{
 		yield return null;
-		GameObject[] spawnners;
-		spawnners = GameObject.FindGameObjectsWithTag("Spawnner");
+		GameObject[] spawnners = GameObject.FindGameObjectsWithTag("Spawnner");
 		pos = new Transform[spawnners.Length];
 		{
-			int j;
-			j = 0;
+			int j = 0;
 			while (j < pos.Length)
 			{
 				pos[j] = spawnners[j].transform;
@@ -30,8 +28,7 @@ public class Spawnner : MonoBehaviour
 			}
 		}
 		{
-			int i;
-			i = 0;
+			int i = 0;
 			while (i < GameManager.zomMaxCount)
 			{
 				posNumG = -1;
@@ -40,21 +37,18 @@ public class Spawnner : MonoBehaviour
 				{
 					yield return null;
 				}
-				GameObject zomObj;
-				zomObj = (GameObject)Instantiate(zombie[Random.Range(0,zombie.Length)],pos[posNumG].position,Quaternion.identity);
+				Instantiate(zombie[Random.Range(0,zombie.Length)],pos[posNumG].position,Quaternion.identity);
 				GameManager.instZomCount++;
-				yield return new WaitForSeconds(Random.Range((float)0.1f, (float)0.5f));
+				yield return new WaitForSeconds(Random.Range(0.1f, 0.5f));
 				i++;
 			}
 		}
 		GameManager.FindZombies();
 		while (true)
 		{
-			bool cullZom;
-			cullZom = false;
+			bool cullZom = false;
 			{
-				int i;
-				i = 0;
+				int i = 0;
 				while (!(cullZom))
 				{
 					if (!GameManager.zombies[i].gameObject.active)
@@ -86,10 +80,8 @@ public class Spawnner : MonoBehaviour
 	}
 	public virtual IEnumerator FindSpawnPositionNumber()
 	{
-		bool findPos;
-		findPos = true;
-		int num;
-		num = 0;
+		bool findPos = true;
+		int num = 0;
 		
 		while (findPos)
 		{

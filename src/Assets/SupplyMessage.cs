@@ -17,10 +17,8 @@ public class SupplyMessage : MonoBehaviour
 		bgTex.pixelInset = new Rect((w/2)-(w*0.04f*6/2),(h/4.5f)-(w*0.046f),w*0.04f*6,w*0.05f);
 		while (guiText.color.a > 0)
 		{
-			float val;
-			val = Time.deltaTime;
-			Color color;
-			color = guiText.color;
+			float val = Time.deltaTime;
+			Color color = guiText.color;
 			color.a -= val;
 			guiText.color = color;
 			color = bgTex.color;

@@ -31,8 +31,7 @@ public class VendingMachine : MonoBehaviour
 		{
 			if (arwBuy)
 			{
-				Vector3 pos;
-				pos = tf.position;
+				Vector3 pos = tf.position;
 				if (!(Vector3.Angle(pos - playerTf.position,playerTf.forward) > 45))
 				{
 					if (type == 2)
@@ -42,20 +41,17 @@ public class VendingMachine : MonoBehaviour
 							buyBtn.active = true;
 					else
 							buyBtn.active = true;
-					int cost;
-					cost = 0;
-					string btnLbl;
-					btnLbl = null;
+					int cost = 0;
+					string btnLbl = null;
 					if (type == 0)
 					{
-						int weaponNum;
-						weaponNum = GameManager.playerScr.usingGun ;
+						int weaponNum = GameManager.playerScr.usingGun ;
 						cost = costMulti * (GameManager.playerScr.amoCap[weaponNum] - GameManager.playerScr.amo[weaponNum]);
 						if (GameManager.cash < cost)
 							cost = costMulti * (GameManager.cash / costMulti);
 						if (cost <= 0)
 							cost = 0;
-						btnLbl = "buy ammo [ " + cost + " $ ]".ToString();
+						btnLbl = "buy ammo [ " + cost + " $ ]";
 					}
 					else
 				if (type == 1)
@@ -63,7 +59,7 @@ public class VendingMachine : MonoBehaviour
 						cost = (int)(costMulti*(100 - GameManager.playerScr.currentHealth));
 						if (GameManager.cash < cost )
 							cost = costMulti * (GameManager.cash / costMulti);
-						btnLbl = "buy medkit [ " + cost + " $ ]".ToString();
+						btnLbl = "buy medkit [ " + cost + " $ ]";
 					}
 					else
 				if (type == 2)
@@ -76,7 +72,7 @@ public class VendingMachine : MonoBehaviour
 						cost = costMulti * (4 - GrenadeThrow.count);
 						if (GameManager.cash < cost)
 							cost = costMulti * (GameManager.cash / costMulti);
-						btnLbl = "buy grenade [ " + cost + " $ ]".ToString();
+						btnLbl = "buy grenade [ " + cost + " $ ]";
 					}
 					else
 				if (type == 4)
@@ -84,7 +80,7 @@ public class VendingMachine : MonoBehaviour
 						cost = (int)(costMulti*(180 - GameManager.playerScr.scTimer));
 						if (GameManager.cash < cost)
 							cost = costMulti * (GameManager.cash / costMulti);
-						btnLbl = "buy speed cola [ " + cost + " $ ]".ToString();
+						btnLbl = "buy speed cola [ " + cost + " $ ]";
 					}
 					else
 				if (type == 5)
@@ -92,7 +88,7 @@ public class VendingMachine : MonoBehaviour
 						cost = (int)(costMulti*(180 - GameManager.playerScr.stmCola));
 						if (GameManager.cash < cost)
 							cost = costMulti * (GameManager.cash / costMulti);
-						btnLbl = "buy stim cola [ " + cost + " $ ]".ToString();
+						btnLbl = "buy stim cola [ " + cost + " $ ]";
 					}
 					buyMes.text = btnLbl;
 				}
@@ -117,12 +113,10 @@ public class VendingMachine : MonoBehaviour
 			foreach (Touch t in  Input.touches)
 			{
 				if (!(buyBtn.HitTest( t.position) && t.phase == TouchPhase.Began) ) continue;
-				int price;
-				price = 0;
+				int price = 0;
 				if (type == 0)
 				{
-					int weaponNum;
-					weaponNum = GameManager.playerScr.usingGun ;
+					int weaponNum = GameManager.playerScr.usingGun ;
 					price = costMulti * (GameManager.playerScr.amoCap[weaponNum] - GameManager.playerScr.amo[weaponNum]);
 					if (GameManager.cash > price)
 					{
@@ -175,9 +169,7 @@ public class VendingMachine : MonoBehaviour
 					else
 					{
 						GrenadeThrow.count+= GameManager.cash / costMulti;
-						int ggg;
-						ggg = GrenadeThrow.count;
-						GrenadeThrow.gText.text = ggg.ToString();
+						GrenadeThrow.gText.text = GrenadeThrow.count.ToString();
 						if ((GameManager.cash / costMulti)!= 0)
 							GameManager.AddCash(-(GameManager.cash)+(GameManager.cash%costMulti),1);
 					}
