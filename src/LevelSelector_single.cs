@@ -408,22 +408,22 @@ public class LevelSelector_single : MonoBehaviour
 
 			int gpl = gunPrice.Length;
 			
-			float cashe1 = wepRatio * w;
-			float cashe2 = cashe1 / wepBoxX;
-			float cashe3 = h / wepBoxY;
+			float btnBoxSectionW = wepRatio * w;
+			float wepBoxW = btnBoxSectionW / wepBoxX;
+			float wepBoxH = h / wepBoxY;
 			for(int i = 0 ; i < gpl ; i ++)
 			{
-				if(GUI.Button(new Rect(cashe2*(i/wepBoxY),cashe3*i - cashe3*(i/wepBoxY)*wepBoxY, cashe2 , cashe3)
+				if(GUI.Button(new Rect(wepBoxW*(i/wepBoxY),wepBoxH*i - wepBoxH*(i/wepBoxY)*wepBoxY, wepBoxW , wepBoxH)
 				              ,gunName[gunIdNum[i]]+"\n"+gunPrice[gunIdNum[i]]+" $"))
 					selecting = gunIdNum[i];
 			}
 			
 
-			float cashe4 = h/10;
+			float btnBoxSectionBtnH = h/10;
 			GUI.skin.box.alignment = TextAnchor.MiddleCenter;
 
 			GUI.skin.button.normal.textColor = Color.red;
-			if(GUI.Button(new Rect(cashe1 , cashe4*0, w - cashe1 , cashe4), "back"))
+			if(GUI.Button(new Rect(btnBoxSectionW , btnBoxSectionBtnH*0, w - btnBoxSectionW , btnBoxSectionBtnH), "back"))
 				guiStatus = 0;
 			GUI.skin.button.normal.textColor = Color.white;
 
@@ -442,19 +442,19 @@ public class LevelSelector_single : MonoBehaviour
 				upgrade = "UpGraded";
 				GUI.skin.button.normal.textColor = Color.red;
 			}
-			GUI.Box(new Rect(cashe1 , cashe4*1, w - cashe1, cashe4), gunName[selecting]);
-			GUI.Box(new Rect(cashe1 , cashe4*2, w - cashe1, cashe4*2), gunTex[selecting]);
+			GUI.Box(new Rect(btnBoxSectionW , btnBoxSectionBtnH*1, w - btnBoxSectionW, btnBoxSectionBtnH), gunName[selecting]);
+			GUI.Box(new Rect(btnBoxSectionW , btnBoxSectionBtnH*2, w - btnBoxSectionW, btnBoxSectionBtnH*2), gunTex[selecting]);
 			GUI.skin.box.alignment = TextAnchor.MiddleCenter;
 
 			float dmgup = float.Parse(gunDmg[selecting])*1.25f;
 			String dmg = "damage up" + "\n"+gunDmg[selecting] + "  > > >  "+dmgup;
-			GUI.Box(new Rect(cashe1 , cashe4*4, w - cashe1, cashe4*3),dmg);
+			GUI.Box(new Rect(btnBoxSectionW , btnBoxSectionBtnH*4, w - btnBoxSectionW, btnBoxSectionBtnH*3),dmg);
 			
 			GUI.skin.box.alignment = TextAnchor.MiddleLeft;
-			GUI.Box(new Rect(cashe1 , cashe4*7, w - cashe1, cashe4), "my money : "+crntCash);
-			GUI.Box(new Rect(cashe1 , cashe4*8, w - cashe1, cashe4), "  Price  : "+gunPrice[selecting]);
+			GUI.Box(new Rect(btnBoxSectionW , btnBoxSectionBtnH*7, w - btnBoxSectionW, btnBoxSectionBtnH), "my money : "+crntCash);
+			GUI.Box(new Rect(btnBoxSectionW , btnBoxSectionBtnH*8, w - btnBoxSectionW, btnBoxSectionBtnH), "  Price  : "+gunPrice[selecting]);
 
-			if(GUI.Button(new Rect(cashe1 , cashe4*9, w - cashe1, cashe4),upgrade))
+			if(GUI.Button(new Rect(btnBoxSectionW , btnBoxSectionBtnH*9, w - btnBoxSectionW, btnBoxSectionBtnH),upgrade))
 			{
 				if(upgrade == "upgrade")
 				{
@@ -494,11 +494,11 @@ public class LevelSelector_single : MonoBehaviour
 			PlayerPrefs.SetFloat("aimSensi", GUI.HorizontalSlider(rect2, PlayerPrefs.GetFloat("aimSensi"), 1.0f, 100.0f));
 
 
-			float cashe1 = inter*4*.8f - inter*2.5f;
-			GUI.Box(new Rect(rect.x,rect.y+inter+inter/2,rect.width*.2f,cashe1),strings[19]);
-			float cashe2 = rect.x + rect.width*.2f;
-			float cashe3 = rect.y + inter + inter/2;
-			float cashe4 = rect.width*.8f;
+			float menuH = inter*4*.8f - inter*2.5f;
+			GUI.Box(new Rect(rect.x,rect.y+inter+inter/2,rect.width*.2f,menuH),strings[19]);
+			float posX = rect.x + rect.width*.2f;
+			float posY = rect.y + inter + inter/2;
+			float width = rect.width*.8f;
 			for(int i = 0 ; i < 3 ; i ++)
 			{
 				String str1=null;
@@ -513,7 +513,7 @@ public class LevelSelector_single : MonoBehaviour
 				if(i==PlayerPrefs.GetInt("aimMode"))
 					str1 = "[ "+ str1 + " ]";
 			
-				if(GUI.Button(new Rect(cashe2+cashe4/3*i,cashe3,cashe4/3,cashe1),str1))
+				if(GUI.Button(new Rect(posX+width/3*i,posY,width/3,menuH),str1))
 					PlayerPrefs.SetInt("aimMode",i);
 			}
 			
@@ -523,8 +523,8 @@ public class LevelSelector_single : MonoBehaviour
 			
 			
 			//sound volume
-			GUI.Box(new Rect(rect.x,rect.y+inter+inter/2+cashe1,rect.width*.2f,inter),strings[20]);
-			Rect rect3 = new Rect(rect.x + rect.width*.2f, rect.y + inter+inter/2+cashe1, rect.width*.8f, inter);
+			GUI.Box(new Rect(rect.x,rect.y+inter+inter/2+menuH,rect.width*.2f,inter),strings[20]);
+			Rect rect3 = new Rect(rect.x + rect.width*.2f, rect.y + inter+inter/2+menuH, rect.width*.8f, inter);
 			GUI.Box(rect3,String.Empty);
 			
 			rect3.x = rect3.x + rect.width*.05f;
@@ -555,7 +555,7 @@ public class LevelSelector_single : MonoBehaviour
 				if(i==PlayerPrefs.GetInt("graphicQuality"))
 					str1 = "[ "+ str1 + " ]";
 			
-				if(GUI.Button(new Rect(cashe2+cashe4/3*i,rect.y+inter*4*.8f,cashe4/3,inter),str1))
+				if(GUI.Button(new Rect(posX+width/3*i,rect.y+inter*4*.8f,width/3,inter),str1))
 				{
 					PlayerPrefs.SetInt("graphicQuality",i);
 					if(i == 0)

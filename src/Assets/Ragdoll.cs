@@ -37,7 +37,7 @@ public class Ragdoll : MonoBehaviour
 				gameObject.SendMessage("PostLeaderBoard", PlayerPrefs.GetInt(Application.loadedLevelName+"_record_kill"));
 			}
 		}
-		while (!exsitting)
+		while (!exiting)
 		{
 			Color color = vig.guiTexture.color;
 			color.a = 1 - Time.timeScale;
@@ -60,7 +60,7 @@ public class Ragdoll : MonoBehaviour
 	private float w;
 	private float h;
 	private float defVol;
-	private bool exsitting;
+	private bool exiting;
 	public virtual void OnGUI()
 	{
 		if (!(vig.guiTexture.color.a >= 0.5f)) return;
@@ -107,7 +107,7 @@ public class Ragdoll : MonoBehaviour
 			}
                  if (GUI.Button(new Rect((w - w * 0.6f) / 2 - (w -w * 0.6f)/3,(h - h * 0.8f) / 2 + h * 0.7f,w * 0.6f,h * 0.1f),"exit" ))
                 {
-                exsitting = true;
+                exiting = true;
                 }
 	}
 }

@@ -4,7 +4,7 @@ using System.Collections;
 [System.Serializable]
 public class VendingMachine : MonoBehaviour
 {
-	private bool arwBuy;
+	private bool allowBuy;
 	public int type;
 	public int costMulti;
 	public GUITexture buyBtn;
@@ -29,7 +29,7 @@ public class VendingMachine : MonoBehaviour
 		buyMes.fontSize =(int)( w  *0.04f);
 		while (true)
 		{
-			if (arwBuy)
+			if (allowBuy)
 			{
 				Vector3 pos = tf.position;
 				if (!(Vector3.Angle(pos - playerTf.position,playerTf.forward) > 45))
@@ -102,7 +102,7 @@ public class VendingMachine : MonoBehaviour
 	}
 	public virtual void Update()
 	{
-		if (arwBuy && ((Time.timeScale == 1)&&buyBtn.active))
+		if (allowBuy && ((Time.timeScale == 1)&&buyBtn.active))
 		{
 			if (type == 2)
 			if (GameManager.playerScr.isReloading || !(GameManager.playerScr.canFire) || GameManager.playerScr.isChanging)
@@ -216,14 +216,14 @@ public class VendingMachine : MonoBehaviour
 		if (other.name == "Player_run_res_single")
 		{
 			print("in");
-			arwBuy = true;
+			allowBuy = true;
 		}
 	}
 	public virtual void OnTriggerExit(Collider other)
 	{
 		if (other.name == "Player_run_res_single")
 		{
-			arwBuy = false;
+			allowBuy = false;
 			buyBtn.active = false;
 		}
 	}
