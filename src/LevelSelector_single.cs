@@ -687,7 +687,6 @@ public class LevelSelector_single : MonoBehaviour
 		for(int ii = 0 ; ii < fileNames.Length ; ii ++)
 		{
 			bool isBmAvailable	= false;
-			error		= null;
 		
 			String path = String.Format ("{0}/{1}", Application.persistentDataPath, fileNames[ii]);
 			if(!File.Exists(path))

@@ -749,7 +749,7 @@ public class Player_single : MonoBehaviour
                     angles.x = Mathf.LerpAngle(angles.x, Mathf.Clamp(smtDeltaPos.x * 0.8f * 0.1f, -0.3f, 0.3f), dTime * 6 * 10);
                     armAxis1.localEulerAngles = angles;
                     angles = armAxis1.localEulerAngles;
-                    angles.z = Mathf.LerpAngle(angles.z, Mathf.Clamp(0.3f-recAng, -0.3f-recAng, smtDeltaPos.x * 0.8f * 0.1f * 1 - recAng), dTime * 6 * Mathf.Clamp(Mathf.Abs(recAng * 2), 1, 99) * 10);
+                    angles.z = Mathf.LerpAngle(angles.z, Mathf.Clamp(smtDeltaPos.y * 0.8f * 0.1f * 1 - recAng, -0.3f-recAng, 0.3f-recAng), dTime * 6 * Mathf.Clamp(Mathf.Abs(recAng * 2), 1, 99) * 10);
                     armAxis1.localEulerAngles = angles;
                 }
             }

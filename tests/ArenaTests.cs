@@ -36,6 +36,13 @@ public class ArenaTests
 			Game.Run(Game.ToArena + "3 down 2 900 360\n3.1 move 2 930 360\n3.2 move 2 960 360\n3.3 move 2 990 360\n3.6 up 2\n4 quit", prefs: "i aimMode " + mode);
 			Assert.InRange(GameManager.playerTf.eulerAngles.y, 1, 179);
 		}
+
+		// Aiming down the handgun's sights, a finger drawn up rolls the arm a little.
+		float roll = 0;
+		Game.Run(Game.ToArena + "4 tap 1216 115\n5 down 2 900 360\n5.1 move 2 900 390\n5.2 move 2 900 420\n5.3 move 2 900 450\n6 quit",
+			steps: (5.25f, () => roll = Mathf.DeltaAngle(0, Player.armAxis1.localEulerAngles.z)));
+		Assert.Equal((12, true), (Player.usingGun, Player.isAiming));
+		Assert.InRange(System.Math.Abs(roll), 0.01f, 0.3f);
 	}
 
 	[Fact]
@@ -94,7 +101,7 @@ public class ArenaTests
 		string output = Game.Run(Game.ToArena + "30 quit", steps: new (float, System.Action)[] {
 			NoBot, (2.8f, () => GameManager.zomMaxCount = 2),
 			(4f, () => spawnDistances = GameManager.zombies.Select(z => z.position.magnitude).ToArray()),
-			(20f, () => { victim = Game.LiveZombies()[0]; Game.Kill(victim, 3); }), (21f, () => ragdoll = GameObject.Find("Zombie_ragdoll(Clone)")) });
+			(20f, () => { victim = Game.LiveZombies()[0]; Game.Kill(victim, 3); GameManager.zomCrwRatio = 0; }), (21f, () => ragdoll = GameObject.Find("Zombie_ragdoll(Clone)")) });
 		Assert.True(spawnDistances.Length == 2, string.Join(",", spawnDistances));
 		Assert.All(spawnDistances, d => Assert.InRange(d, 33, 40));
 		Assert.True(Player.currentHealth < 100);
@@ -102,6 +109,8 @@ public class ArenaTests
 		Assert.True(GameManager.cash >= 40);
 		Assert.True(ragdoll);
 		Assert.True(victim.gameObject.active);
+		var back = (Zombie_normal)victim.GetComponent(typeof(Zombie_normal));
+		Assert.Equal(Mathf.Clamp(1.5f - back.spd * 0.1f, 0.5f, 1.5f), back.atkRate);
 		Assert.Equal(3, GameManager.instZomCount);
 
 		// A zombie that faces its target within 20 degrees hurts it, also across north (yaw 359 to 1).
@@ -135,10 +144,20 @@ public class ArenaTests
 	{
 		var guns = new System.Collections.Generic.HashSet<int>();
 		Bot bot = null;
-		Game.Run(Game.ToArena + "25 quit", steps: Enumerable.Range(3, 22).Select(t => ((float)t, (System.Action)(() => { bot = Game.Script<Bot>("Bot"); guns.Add(bot.gunNum); }))).ToArray());
+		string output = Game.Run(Game.ToArena + "25 quit", steps: Enumerable.Range(3, 22).Select(t => ((float)t, (System.Action)(() => { bot = Game.Script<Bot>("Bot"); guns.Add(bot.gunNum); }))).ToArray());
 		Assert.True(GameManager.kills > 0);
 		Assert.Equal(new[] { 0, 1 }, guns.OrderBy(g => g));
 		Assert.NotEqual(new Vector3(3, 0, -3), bot.transform.position);
+		Assert.DoesNotContain("Exception", output);
+
+		// Its hit chance is reckoned from the distance of the zombie it aims at, not of the last one it looked at.
+		float aimedDistance = 0;
+		Game.Run(Game.ToArena + "7.1 quit", steps: new (float, System.Action)[] { (2.8f, () => GameManager.zomMaxCount = 2),
+			(6f, () => { bot = Game.Script<Bot>("Bot"); Vector3 f = bot.spn.forward; f.y = 0; f = f.normalized;
+				((Zombie_normal)GameManager.zombies[0].GetComponent(typeof(Zombie_normal))).hp = 1e6f;
+				GameManager.zombies[0].position = bot.transform.position + f * 10; GameManager.zombies[1].position = bot.transform.position + f * 60; }),
+			(7.05f, () => aimedDistance = (float)typeof(Bot).GetField("tgDist", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(bot)) });
+		Assert.InRange(aimedDistance, 0, 20);
 	}
 
 	[Fact]

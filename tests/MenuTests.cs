@@ -114,6 +114,11 @@ public class MenuTests
 		Assert.Contains("can't connect network", Game.ScreenAt(output, 4.9f));
 		Assert.Contains("button \"play\"", Game.ScreenAt(output, 5.5f));
 		Assert.False(File.Exists(Path.Combine(Game.Data, "help_0.png")));
+
+		// A page that cannot be read is an error too, though the page after it loads.
+		File.WriteAllText(Path.Combine(Game.Data, "help_0.png"), "not a png");
+		output = Game.Run(Game.ToSelector + "2 tap 250 57\n6 quit", keepData: true);
+		Assert.Contains("can't connect network", Game.ScreenAt(output, 4.9f));
 	}
 
 	[Fact]

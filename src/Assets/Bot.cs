@@ -100,6 +100,7 @@ public class Bot : MonoBehaviour{
 	void SetMyIndex(int num){myIndex = num;}
 	
 	void Update(){
+		if(!mtf) return;
 		spn.position = mtf.position;
 		spn.position += new Vector3(0.0155f,0.19319f,0.0409f);
 		dTime = Time.deltaTime;
@@ -286,6 +287,7 @@ public class Bot : MonoBehaviour{
 		if(finalTarget){
 			if(hp > 50) dest = finalTarget;
 			aimTg = finalTarget;
+			tgDist = minTgL;
 			fire = true;
 			lastEncounter = 0;
 		}else{

@@ -101,7 +101,7 @@ public virtual IEnumerator Start()
 
 public virtual void Update()
 {
-    if (isDead) 
+    if (isDead || !agent) 
     {
         return;
     }
@@ -226,10 +226,10 @@ public virtual void Restart()
 {
     hp = 100 * (GameManager.wave * 0.4f);
     dmg = Mathf.Clamp(6 * (GameManager.wave * 0.35f), 4f, 16f);
-    atkRate = Mathf.Clamp(1.5f - spd * 0.1f, 0.5f, 1.5f);
     isDead = false;
     agent.Stop(false);
     spd = UnityEngine.Random.Range(GameManager.zomSkillMin, GameManager.zomSkillMax);
+    atkRate = Mathf.Clamp(1.5f - spd * 0.1f, 0.5f, 1.5f);
     CapsuleCollider col = (CapsuleCollider)GetComponent(typeof(CapsuleCollider));
     if (GameManager.zomCrwRatio > UnityEngine.Random.value) 
     {
